@@ -416,7 +416,7 @@ public class Bike : MonoBehaviour, IExplosionReceiver, ITriggerInLevelReceiver, 
                         }
                         if (stuntBikeRotationInAir > 0) {
                             onStunt(Stunt.Backflip);
-                            AddBoosterFuel(Config.STUNT_REWARD_FRONTFLIP_BOOST);
+                            AddBoosterFuel(Config.STUNT_REWARD_BACKFLIP_BOOST);
                         }
                     }
                 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
 
 /// <summary>
 /// Ragdoll rider that rides pinned to a bike by five joints or falls free with its own colliders.

@@ -23,8 +23,7 @@ public class ObstacleRound : MonoBehaviour, ITriggerInLevelReceiver, ITriggerAre
 		autoDeactivationTimerIsRunnig = false;
 		autoDeactivationTimer = 0f;
 
-		// Delay is forced to 0 here, so the value set in the inspector never takes effect.
-		Delay = 0f;
+		delayTimer = 0f;
 		isActive = false;
 		hasBeenActivated = false;
 		// The body must stay out of the simulation until activation, or it would fall before the

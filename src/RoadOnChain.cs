@@ -53,9 +53,7 @@ public class RoadOnChain : MonoBehaviour, ITriggerAreaInLevelReceiver, IRewindab
 							if(hingeJoint != null) {
 								hingeJoint.enabled = false;
 							}
-							// This compares against ChainBodiesA[0], so every body in chain B, its
-							// first included, is made kinematic.
-							if(ChainBody != ChainBodiesA[0]) {
+							if(ChainBody != ChainBodiesB[0]) {
 								ChainBody.isKinematic = true;
 							}
 						}

@@ -59,10 +59,7 @@ public class UiRefsDialog : UiRefs
     protected string text = string.Empty;
     protected string yesText = "Yes";
     protected string noText = "No";
-    /// <summary>
-    /// Until SetData runs, the ok label reads the same default as the no label.
-    /// </summary>
-    protected string okText = "No";
+    protected string okText = "Ok";
     protected bool showButtons = true;
     protected float showButtonsAfter = -1f;
 

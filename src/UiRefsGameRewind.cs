@@ -59,7 +59,7 @@ public class UiRefsGameRewind : UiRefs {
 				this.CountdownLbl.transform.scaleTo(1, 0.6f).tag = "rewind-countown";
 				this.CountdownLbl.GetComponent<CanvasGroup>().alpha = 1;
 				// Alpha fades to 0 over 0.7 s after a 0.3 s delay (0.6 - 0.3).
-				this.CountdownLbl.GetComponent<CanvasGroup>().alphaTo(0.7f, 0, 0.6f-0.3f ).tag = "rewind-countown";
+				this.CountdownLbl.GetComponent<CanvasGroup>().alphaTo(0.7f, 0, false, 0.6f-0.3f ).tag = "rewind-countown";
 			}
 		}
 		else

@@ -46,8 +46,9 @@ public class UiRefsSingleplayerLevelGlobalStuntCompetition : UiRefs
             {
                 // Show result
                 Entries[i].SetIndex(i);
+                Entries[i].SetRank(i + 1);
                 Entries[i].SetName(highscores[i].drivername);
-                Entries[i].SetScore(999);
+                Entries[i].SetScore(highscores[i].stuntScore);
                 Entries[i].isShown = true;
             }
             else
