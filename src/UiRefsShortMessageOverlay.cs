@@ -22,6 +22,17 @@ public class UiRefsShortMessageOverlay : UiRefs {
     }
 
 	public void ShowMessage(string text, bool isError = false, float autoHideDelay = 3.0f) {
+		this.TextLbl.text = text;
+		this.BgBCtn.SetActive(isError);
+		this.isShown = true;
+
+		// A running auto-hide is stopped, so the new message gets its full delay.
+		if (this._hideCoroutine != null) {
+			this.StopCoroutine(this._hideCoroutine);
+			this._hideCoroutine = null;
+		}
+		this._hideCoroutine = this.HideMessageCoroutine(autoHideDelay);
+		this.StartCoroutine(this._hideCoroutine);
 	}
 
 	/// <summary>

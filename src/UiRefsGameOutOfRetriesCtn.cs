@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Out-of-retries overlay. Its watch-ad button container follows ShowWatchAdButton, which UiRefsGame
+/// sets every frame.
+/// </summary>
+public class UiRefsGameOutOfRetriesCtn : UiRefs
+{
+    [SerializeField]
+    protected GameObject WatchAdBtnCtn;
+
+    [System.NonSerialized]
+    public bool ShowWatchAdButton;
+
+    public void Update()
+    {
+        WatchAdBtnCtn.SetActive(ShowWatchAdButton);
+    }
+
+    protected override void OnShowMe()
+    {
+        gameObjectOfMe.SetActive(true);
+        _isShown = true;
+    }
+
+    protected override void OnHideMe()
+    {
+        gameObjectOfMe.SetActive(false);
+        _isShown = false;
+    }
+}
