@@ -16,16 +16,4 @@ public class UiRefsGameOutOfRetriesCtn : UiRefs
     {
         WatchAdBtnCtn.SetActive(ShowWatchAdButton);
     }
-
-    protected override void OnShowMe()
-    {
-        gameObjectOfMe.SetActive(true);
-        _isShown = true;
-    }
-
-    protected override void OnHideMe()
-    {
-        gameObjectOfMe.SetActive(false);
-        _isShown = false;
-    }
 }

@@ -33,16 +33,4 @@ public class UiRefsSingleplayerLevelBtn : UiRefs
         // selection.
         Btn.interactable = !Locked && Math.Abs(MovementSpeed) < 2;
     }
-
-    protected override void OnShowMe()
-    {
-        gameObjectOfMe.SetActive(true);
-        _isShown = true;
-    }
-
-    protected override void OnHideMe()
-    {
-        gameObjectOfMe.SetActive(false);
-        _isShown = false;
-    }
 }

@@ -17,16 +17,4 @@ public class UiRefsStoreBikes : UiRefs
         ScrollViewStoreBikes.OnObjectSnapped = onObjectSnapped;
         ScrollViewStoreBikes.OnScrollStart = onScrollStart;
     }
-
-    protected override void OnShowMe()
-    {
-        gameObjectOfMe.SetActive(true);
-        _isShown = true;
-    }
-
-    protected override void OnHideMe()
-    {
-        gameObjectOfMe.SetActive(false);
-        _isShown = false;
-    }
 }

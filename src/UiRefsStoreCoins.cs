@@ -5,15 +5,4 @@ using UnityEngine;
 /// </summary>
 public class UiRefsStoreCoins : UiRefs
 {
-    protected override void OnShowMe()
-    {
-        gameObjectOfMe.SetActive(true);
-        _isShown = true;
-    }
-
-    protected override void OnHideMe()
-    {
-        gameObjectOfMe.SetActive(false);
-        _isShown = false;
-    }
 }
