@@ -229,7 +229,8 @@ public class LevelScene
         StuntCtn = Hud.transform.Find("StuntCtn").gameObject;
 
         UiRefsDebug = Panel<UiRefsDebug>("UiRefsDebug", canvasGo, false);
-        GameDebug = UiRefsDebug.transform.gameObject.AddComponent<GameDebug>();
+        // Not on the hidden panel itself: GameDebug's Start is what shows the panel.
+        GameDebug = Child("GameDebug", Root).AddComponent<GameDebug>();
         GameDebug.uiRefs = UiRefsDebug;
         GameDebug.main = Main;
 

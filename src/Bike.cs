@@ -1008,9 +1008,9 @@ public class Bike : MonoBehaviour, IExplosionReceiver, ITriggerInLevelReceiver, 
 
         BackWheelJoint.useMotor = rewindableBikeRecord.BackWheelJointUseMotor;
         nextMotorSpeedIncrement = rewindableBikeRecord.NextMotorSpeedIncrement;
-        MotorSpeed = rewindableBikeRecord.BackWheelJointMotorSpeed;
+        MotorSpeed = -rewindableBikeRecord.BackWheelJointMotorSpeed;
         JointMotor2D motor = BackWheelJoint.motor;
-        motor.motorSpeed = MotorSpeed;
+        motor.motorSpeed = -MotorSpeed;
         BackWheelJoint.motor = motor;
         NextTorque = rewindableBikeRecord.NextTorque;
 

@@ -7,7 +7,7 @@
 //   3. Update (Start first where due) with Time.deltaTime = 0.02 * Time.timeScale;
 //   4. due Invoke calls and coroutines; 5. Go.HostUpdate(Time.deltaTime) (GoKit tweens).
 // Behaviours awoken during a frame start in the next frame. Host.Frames(n) runs n frames.
-// Host.Reset() destroys every object and restores Time, Input, Screen, Application and SystemInfo defaults.
+// Host.Reset() destroys every object and restores Time, Input, Screen, Application, SystemInfo and gravity defaults.
 // Host.UnloadScene() destroys every object not kept by DontDestroyOnLoad (what a scene load does).
 // Messages (Awake, Start, Update, FixedUpdate, SendMessage) are found by name, non-public too; the most derived
 // declaration wins. Exceptions thrown by scripts propagate to the caller of Host.Frame().
@@ -91,6 +91,7 @@ namespace UnityEngine
             Screen.ResetDefaults();
             Application.isMobilePlatform = false;
             SystemInfo.supportsAccelerometer = false;
+            Physics2D.gravity = new Vector2(0f, -9.81f);
         }
 
         public static void UnloadScene()
