@@ -44,7 +44,7 @@ public class GroundTouchTrigger : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject != null && isGround(other))
+        if (isGround(other))
         {
             if (!contacts.Contains(other))
             {
@@ -61,7 +61,7 @@ public class GroundTouchTrigger : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other.gameObject != null && isGround(other))
+        if (isGround(other))
         {
             // IsTouching follows the contacts still inside, also after a rewind wrote it.
             contacts.Remove(other);

@@ -422,15 +422,10 @@ public static class Utils
     }
 
     /// <summary>
-    /// Sets every object of objects active or inactive. A null array (an unset serialized array,
-    /// which Unity would give as empty) does nothing.
+    /// Sets every object of objects active or inactive.
     /// </summary>
     public static void SetActive(GameObject[] objects, bool active)
     {
-        if (objects == null)
-        {
-            return;
-        }
         foreach (GameObject go in objects)
         {
             go.SetActive(active);

@@ -64,11 +64,6 @@ public abstract class NamedTweenProperty<T> : AbstractTweenProperty
     {
         _accessor.set(add(_startValue, scale(_diffValue, easedTime)));
     }
-
-    public override string ToString()
-    {
-        return GetType().Name + " " + propertyName;
-    }
 }
 
 public sealed class FloatTweenProperty : NamedTweenProperty<float>
