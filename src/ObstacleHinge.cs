@@ -126,7 +126,7 @@ public class ObstacleHinge : MonoBehaviour, ITriggerInLevelReceiver, ITriggerAre
 		// Restoring the hinge and collider undoes a deactivation or vanish when rewinding past it.
 		HingeJoint.enabled = record.HingeJointEnabled;
 		
-		GetComponentInChildren<BoxCollider2D>().enabled = record.BoxColliderEnabled;
+		GetComponentInChildren<BoxCollider2D>(true).enabled = record.BoxColliderEnabled;
 	}
 	
 	public virtual object RewindGetState ()
@@ -137,7 +137,7 @@ public class ObstacleHinge : MonoBehaviour, ITriggerInLevelReceiver, ITriggerAre
 		                                         autoDeactivationTimerIsRunnig,
 		                                         autoDeactivationTimer,
 		                                         HingeJoint.enabled,
-		                                         GetComponentInChildren<BoxCollider2D>().enabled);
+		                                         GetComponentInChildren<BoxCollider2D>(true).enabled);
 	}
 	
 	public class RewindableObstacleHingeRecord

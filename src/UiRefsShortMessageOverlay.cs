@@ -25,6 +25,8 @@ public class UiRefsShortMessageOverlay : UiRefs {
 		this.TextLbl.text = text;
 		this.BgBCtn.SetActive(isError);
 		this.isShown = true;
+		// A sliding-out message is put back in place, so its end does not hide this one.
+		Utils.stopSlide("message_animation", this.ContentCtn.transform);
 
 		// A running auto-hide is stopped, so the new message gets its full delay.
 		if (this._hideCoroutine != null) {

@@ -245,7 +245,7 @@ public static class Utils
 
     // Removes the slide tagged tag and returns the target's resting position (putting it there if
     // a slide was cut short).
-    private static Vector3 stopSlide(string tag, Transform target)
+    public static Vector3 stopSlide(string tag, Transform target)
     {
         Go.removeTweenWithTag(tag);
         Vector3 home;

@@ -134,9 +134,10 @@ public class ComponentTests
         Host.Reset();
         var message = Panel<UiRefsShortMessageOverlay>();
         message.ShowMessage("No connection", true, 1f);
-        Host.Frames(40);
+        Host.Frames(55);
         Assert.True(Active(message, "BgBCtn"));
         message.ShowMessage("Saved", false, 1f);
+        Assert.Equal(0f, message.transform.Find("ContentCtn").localPosition.y);
         Host.Frames(41);
         Assert.True(message.transform.gameObject.activeSelf);
         Assert.Equal("Saved", Text(message, "TextLbl"));
@@ -318,6 +319,9 @@ public class ComponentTests
         RectTransform rect = image.rectTransform;
         rect.anchoredPosition = new Vector2(10, 20);
         rect.anchoredPositionXTo(0.5f, 100);
+        RectTransform relative = Ui("Relative", canvas).GetComponent<RectTransform>();
+        relative.anchoredPosition = new Vector2(3, 4);
+        relative.anchoredPositionYTo(0.5f, -50, true);
         rect.anchorsTo(0.5f, new Rect(0, 0, 1, 1));
         var counter = Ui("Counter", canvas).AddComponent<Counter>();
         counter.intTo("Coins", 0.5f, 40);
@@ -332,6 +336,7 @@ public class ComponentTests
         Assert.Equal(0.5f, image.color.g, 3);
         Assert.Equal(0.25f, image.fillAmount, 3);
         Assert.Equal((100f, 20f), (rect.anchoredPosition.x, rect.anchoredPosition.y));
+        Assert.Equal((3f, -46f), (relative.anchoredPosition.x, relative.anchoredPosition.y));
         Assert.Equal((0f, 1f), (rect.anchorMin.x, rect.anchorMax.y));
         Assert.Equal(40, counter.Coins);
         Assert.Equal(0f, ball.transform.localPosition.y, 3);

@@ -144,6 +144,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void VanishedHingeKeepsItsRewinderRecording()
+        {
+            Host.Reset();
+            Scene scene = new Scene();
+            ObstacleHinge hinge = Obstacle<ObstacleHinge>(scene, "Hinge");
+            hinge.VanishAfterAutoDeactivation = true;
+            Rewinder rewinder = hinge.gameObject.AddComponent<RewinderForScript>();
+            ((RewinderForScript)rewinder).IRewindable = hinge;
+            scene.AddTrigger("HingeTrigger", TriggerInLevel.TriggerKey.Trigger, hinge.gameObject);
+            Host.Keys.Add(KeyCode.UpArrow);
+            Host.Frame();
+
+            scene.Touch("HingeTrigger", true);
+            Host.Frames(25);
+            Assert.False(hinge.gameObject.activeSelf);
+            Assert.Equal(Mathf.RoundToInt(scene.Main.LevelTime * 1000f), rewinder.GetLastRecord().TimeInMillisec);
+            hinge.RewindSetState(rewinder.GetFirstRecord().State);
+            Assert.True(hinge.GetComponent<BoxCollider2D>().enabled);
+        }
+
+        [Fact]
         public void ChainsSwingInTheirAreaBreakOnTheirTriggerAndFreezeAfterLeaving()
         {
             Host.Reset();

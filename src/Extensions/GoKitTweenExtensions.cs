@@ -78,7 +78,7 @@ public static class GoKitTweenExtensions
             // An exact type check, so only an actual RectTransform passes.
             if (self.GetType() == typeof(RectTransform))
             {
-                endValueVector.y = (self as RectTransform).anchoredPosition.y;
+                endValueVector.y = isRelative ? 0.0f : (self as RectTransform).anchoredPosition.y;
             }
             else
             {
@@ -92,7 +92,7 @@ public static class GoKitTweenExtensions
             Vector2 endValueVector = new Vector2(0.0f, endValue);
             if (self.GetType() == typeof(RectTransform))
             {
-                endValueVector.x = (self as RectTransform).anchoredPosition.x;
+                endValueVector.x = isRelative ? 0.0f : (self as RectTransform).anchoredPosition.x;
             }
             else
             {
