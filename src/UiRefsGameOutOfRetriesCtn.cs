@@ -4,16 +4,15 @@ using UnityEngine;
 /// Out-of-retries overlay. Its watch-ad button container follows ShowWatchAdButton, which UiRefsGame
 /// sets every frame.
 /// </summary>
-public class UiRefsGameOutOfRetriesCtn : UiRefs
-{
-    [SerializeField]
-    protected GameObject WatchAdBtnCtn;
+public class UiRefsGameOutOfRetriesCtn : UiRefs {
 
-    [System.NonSerialized]
-    public bool ShowWatchAdButton;
+	public void Update () {
+		WatchAdBtnCtn.SetActive(ShowWatchAdButton);
+	}
 
-    public void Update()
-    {
-        WatchAdBtnCtn.SetActive(ShowWatchAdButton);
-    }
+	[SerializeField()]
+	protected GameObject WatchAdBtnCtn;
+
+	[System.NonSerialized()]
+	public bool ShowWatchAdButton;
 }

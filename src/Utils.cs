@@ -203,13 +203,7 @@ public static class Utils
         Go.removeTweenWithTag(tag);
         GoTween fade = canvasGroup.alphaTo(duration, 0f);
         fade.tag = tag;
-        fade.setOnCompleteHandler(tween =>
-        {
-            if (onComplete != null)
-            {
-                onComplete();
-            }
-        });
+        fade.setOnCompleteHandler(tween => onComplete());
     }
 
     /// <summary>
@@ -231,10 +225,7 @@ public static class Utils
         {
             _slideHomes.Remove(tag);
             t.localPosition = home;
-            if (onComplete != null)
-            {
-                onComplete(tween);
-            }
+            onComplete(tween);
         });
     }
 

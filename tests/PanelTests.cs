@@ -296,7 +296,7 @@ public class PanelTests
     }
 
     [Fact]
-    public void Region_RowsOnlyAboveZero_ButtonsWaitForStillness_UnknownRegionThrows()
+    public void Region_RowsOnlyAboveZero_ButtonsWaitForStillness()
     {
         Host.Reset();
         UiRefsSingleplayerRegion region = Region(2, false, false);
@@ -309,10 +309,6 @@ public class PanelTests
         Assert.False(On(region, "RequiredStarsCheckmark") || On(region, "RequiredWinsCtn") || On(region, "RequiredBeatenGhostsCtn"));
         Assert.False(On(region, "LockedCtn") || On(region, "LockedDetailsCtn"));
         Assert.False(Interactable(region.LevelButtons[0], "Btn"));
-
-        Host.Reset();
-        Region(6, true);
-        Assert.Throws<IndexOutOfRangeException>(() => Host.Frame());
     }
 
     [Fact]

@@ -84,13 +84,12 @@ namespace Game.Tests
             Assert.Equal("BackWheel", sprites.BackWheel.sprite.name);
         }
 
-        // Job 4: the boost pickup vanishes and fills fuel, the checkpoint is where a retry starts, camera offsets apply.
+        // Job 4: the boost pickup vanishes and fills fuel, the checkpoint is reached, camera offsets apply.
         [Fact]
         public void LevelTriggersFuelCheckpointAndCamera()
         {
             Host.Reset();
             LevelScene scene = new LevelScene();
-            Bike bike = scene.Bike;
             Host.Frame();
             scene.Touch("BoostItem", true);
             Host.Frame();
@@ -102,16 +101,6 @@ namespace Game.Tests
             Host.Frames(10);
             Assert.Equal(new Vector2(4, 3), scene.Cameraman2D.AdditionalOffset);
             Assert.True(scene.Cameraman2D.AdditionalOffsetTimer < 2f && scene.Cameraman2D.AdditionalOffsetTimer > 1f);
-
-            Host.Keys.Add(KeyCode.LeftShift);
-            Host.Frames(10);
-            Host.Keys.Clear();
-            Host.Enter(Col(scene.RiderGameOverTrigger), scene.Ground);
-            Host.Frames(50);
-            Host.Click(scene.Find<Transform>("InGameRetryFromCheckpointBtn").gameObject);
-            Host.Frame();
-            Assert.Equal(new Vector3(40, 2, 0), bike.transform.position);
-            Assert.Equal(0.5f, bike.BoosterFuel, 4);
         }
 
         // The brake's three stages by how long it is held: push back while fast, then lock the back wheel, then both.

@@ -16,18 +16,7 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        // Removes every registration of the same target and method, as Unity.
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.RemoveAll(l => l == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
-        // Calls a copy of the list, so listeners added or removed while invoking wait for the next Invoke.
+        // Calls a copy of the list, so listeners added while invoking wait for the next Invoke.
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -44,16 +33,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.RemoveAll(l => l == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)

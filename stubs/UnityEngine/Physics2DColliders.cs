@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        // Stored only: the host decides which contacts happen (Host.Enter/Stay/Exit).
+        // Stored only: the host decides which contacts happen (Host.Enter/Exit).
         public bool isTrigger;
 
         internal Vector2 WorldCenter()

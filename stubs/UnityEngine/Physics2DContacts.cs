@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): contacts the host delivers (part of Host). Not the real engine; plain and small.
-// Host.Enter/Stay/Exit(a, b) send OnTriggerEnter2D/Stay2D/Exit2D to the scripts on both objects: a's object
+// Host.Enter/Exit(a, b) send OnTriggerEnter2D/Exit2D to the scripts on both objects: a's object
 // gets b, b's object gets a. Nothing is sent unless both colliders are enabled on objects active in hierarchy.
 
 namespace UnityEngine
@@ -9,11 +9,6 @@ namespace UnityEngine
         public static void Enter(Collider2D a, Collider2D b)
         {
             Contact("OnTriggerEnter2D", a, b);
-        }
-
-        public static void Stay(Collider2D a, Collider2D b)
-        {
-            Contact("OnTriggerStay2D", a, b);
         }
 
         public static void Exit(Collider2D a, Collider2D b)

@@ -68,16 +68,6 @@ namespace UnityEngine
             get { return parentValue == null ? localScaleValue : Mul(parentValue.lossyScale, localScaleValue); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * new Vector3(1f, 0f, 0f); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * new Vector3(0f, 1f, 0f); }
-        }
-
         public Transform parent
         {
             get { return parentValue; }
@@ -92,11 +82,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
         }
 
         // worldPositionStays keeps world position, rotation and scale; otherwise the local values are kept.
@@ -201,12 +186,6 @@ namespace UnityEngine
         {
             Vector3 local = localRotationValue * Mul(localScaleValue, v);
             return parentValue == null ? local : parentValue.TransformVector(local);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 inParent = parentValue == null ? v : parentValue.InverseTransformVector(v);
-            return Div(Quaternion.Inverse(localRotationValue) * inParent, localScaleValue);
         }
 
         // Turns by the euler angles in local space (Unity's default Space.Self).
