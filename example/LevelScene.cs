@@ -109,6 +109,10 @@ public class LevelScene
         Main.UiRefsHandposture = Handposture;
         Main.UiRefsBugReportCtn = BugReport;
         Main.UiRefsManageAccountOverlay = ManageAccount;
+        Main.Level = 5;
+        Main.Star0Time = 60;
+        Main.Star1Time = 45;
+        Main.Star2Time = 30;
 
         Root.SetActive(true);
     }
@@ -221,8 +225,22 @@ public class LevelScene
         {
             Hud.ButtonSets[i] = new UiRefsGame.UiRefsGameButtonSet();
             Hud.ButtonSets[i].ControlScheme = (ControlScheme)buttonSets.GetValue(i);
-            Fill(Hud.ButtonSets[i], Child("ButtonSet" + buttonSets.GetValue(i), Hud.transform.gameObject).transform, true);
+            GameObject buttonSet = Child("ButtonSet" + buttonSets.GetValue(i), Hud.transform.gameObject);
+            if (Hud.ButtonSets[i].ControlScheme == ControlScheme.Buttons2)
+            {
+                // The on-screen buttons, each holding its background image.
+                foreach (string button in new[] { "InGameSpeedBtn", "InGameBrakeBtn", "InGameTiltLeftBtn", "InGameTiltRightBtn" })
+                {
+                    Image image = Child(button + "BgImg", EventButton(buttonSet, button)).AddComponent<Image>();
+                    typeof(UiRefsGame.UiRefsGameButtonSet).GetField(button + "BgImg").SetValue(Hud.ButtonSets[i], image);
+                }
+            }
+            Fill(Hud.ButtonSets[i], buttonSet.transform, true);
         }
+        EventButton(Hud.transform.Find("InGamePauseBtnCtn").gameObject, "InGamePauseBtn");
+        EventButton(Hud.transform.Find("InGameRestartBtnCtn").gameObject, "InGameRestartBtn");
+        EventButton(Hud.UiRefsGamePauseCtn.transform.Find("RestartBtnCtn").gameObject, "RestartBtn");
+        EventButton(Hud.UiRefsGameLevelFinishedCtn.transform.Find("RestartBtnCtn").gameObject, "RestartBtn");
         TimeLbl = Hud.transform.Find("TimeLbl").GetComponent<TextMeshProUGUI>();
         BestTimeLbl = Hud.transform.Find("BestTimeLbl").GetComponent<TextMeshProUGUI>();
         StuntTextLbl = Hud.transform.Find("StuntTextLbl").GetComponent<TextMeshProUGUI>();
@@ -235,6 +253,18 @@ public class LevelScene
         GameDebug.main = Main;
 
         Store = Panel<UiRefsStore>("UiRefsStore", canvasGo, false);
+        // The bike carousel: three bikes 300 apart.
+        ScrollViewStoreBikes bikes = Store.UiRefsStoreBikes.ScrollViewStoreBikes;
+        bikes.canvas = Canvas;
+        bikes.scrollRect.content = Child("Content", bikes.gameObject).AddComponent<RectTransform>();
+        bikes.snapTargets = new RectTransform[3];
+        for (int i = 0; i < bikes.snapTargets.Length; i++)
+        {
+            GameObject bike = Child("Bike" + i, bikes.scrollRect.content.gameObject);
+            bikes.snapTargets[i] = bike.AddComponent<RectTransform>();
+            bikes.snapTargets[i].localPosition = new Vector3(i * 300, 0, 0);
+            Fill(bike.AddComponent<UiRefsStoreBikesScrollItem>(), bike.transform, true);
+        }
         Voucher = Panel<UiRefsVoucherCtn>("UiRefsVoucherCtn", canvasGo, false);
         Controls = Panel<UiRefsControlsCtn>("UiRefsControlsCtn", canvasGo, false);
         FacebookShare = Panel<UiRefsFacebookShareOverlay>("UiRefsFacebookShareOverlay", canvasGo, false);
@@ -323,6 +353,9 @@ public class LevelScene
         Goal.goalSpriteRenderer.sprite = Goal.GoalSprite;
         Goal.breakGoalLayerA = 1 << bikeLayer;
         Goal.breakGoalLayerB = 1 << LayerMask.NameToLayer("Character");
+        Main.FinishTrigger = Trigger<TriggerInLevel>("FinishTrigger", Vector3.zero, TriggerInLevel.TriggerKey.Trigger, bikeLayer);
+        Main.FinishTrigger.transform.SetParent(goalGo.transform, false);
+        Main.FinishTrigger.receiversInLevel = new[] { Main.gameObject };
     }
 
     protected T Trigger<T>(string name, Vector3 position, TriggerInLevel.TriggerKey key, int bikeLayer) where T : TriggerInLevel
@@ -370,6 +403,16 @@ public class LevelScene
         button.name = panel.getName() + field;
         Button component = button.GetComponent<Button>() ?? button.gameObject.AddComponent<Button>();
         component.onClick.AddListener(() => panel.isShown = false);
+    }
+
+    /// <summary>
+    /// A child named name with an event trigger, so its pointer down and up reach Main.
+    /// </summary>
+    protected GameObject EventButton(GameObject parent, string name)
+    {
+        GameObject button = Child(name, parent);
+        button.AddComponent<EventTrigger>();
+        return button;
     }
 
     /// <summary>
@@ -450,18 +493,20 @@ public class LevelScene
     }
 
     /// <summary>
-    /// The first object of the scene (inactive ones too) with this name, as its component T.
+    /// The first active object of the scene with this name, else the last inactive one, as its
+    /// component T (a pause and a level-finished panel both hold a RestartBtn).
     /// </summary>
     public T Find<T>(string name) where T : Component
     {
+        Transform found = null;
         foreach (Transform t in Root.GetComponentsInChildren<Transform>(true))
         {
-            if (t.name == name)
+            if (t.name == name && (found == null || !found.gameObject.activeInHierarchy))
             {
-                return t.GetComponent<T>();
+                found = t;
             }
         }
-        return null;
+        return found == null ? null : found.GetComponent<T>();
     }
 
     /// <summary>

@@ -10,8 +10,9 @@ using UnityEngine;
 ///   ground on|off          the bike's ground triggers touch the ground or leave it
 ///   enter NAME, leave NAME the bike and rider move into or out of the named object
 ///   click NAME             clicks a UI object
+///   press NAME [frames]    holds an on-screen button down for that many frames (1 if not given)
 ///   show PANEL             shows a panel
-/// Every command but keys runs one frame.
+/// Every command but keys and press runs one frame.
 /// </summary>
 public static class Program
 {
@@ -52,6 +53,13 @@ public static class Program
                     break;
                 case "click":
                     Host.Click(scene.Find<Transform>(words[1]).gameObject);
+                    break;
+                case "press":
+                    GameObject button = scene.Find<Transform>(words[1]).gameObject;
+                    Host.PointerDown(button, Vector2.zero);
+                    Host.Frames(words.Length > 2 ? int.Parse(words[2]) : 1);
+                    Host.PointerUp(button, Vector2.zero);
+                    frames = 0;
                     break;
                 case "show":
                     scene.Find<UiRefs>(words[1]).isShown = true;

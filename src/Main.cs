@@ -4,9 +4,10 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The level's start: joins bike, rider, camera, HUD, input, panels and rewinders, drives the bike
-/// from the keyboard, tilt or drag, and handles game over, retry and rewind.
+/// from the keyboard, on-screen buttons, tilt or drag, and handles the start, pause, game over, retry,
+/// restart, rewind and finish.
 /// </summary>
-public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
+public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver, ITriggerInLevelReceiver
 {
     public delegate void OnPushToBackButtonStack(string backBtnName);
     public delegate void OnPopFromBackButtonStack();
@@ -35,6 +36,15 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
 
     public ControlScheme ControlScheme = ControlScheme.Buttons2;
     public int Retries = 3;
+    /// <summary>
+    /// The level's data, set by its scene: its number, its finish and its star times (Star0Time is
+    /// the one-star time, the longest).
+    /// </summary>
+    public int Level;
+    public TriggerInLevel FinishTrigger;
+    public float Star0Time;
+    public float Star1Time;
+    public float Star2Time;
 
     [System.NonSerialized]
     public float LevelTime;
@@ -50,6 +60,13 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
     protected Rewinder[] rewinders;
     protected Vector3 checkpointPosition;
     protected Bike.CheckpointState checkpointState;
+    protected Vector3 startPosition;
+    protected Bike.CheckpointState startState;
+    protected float timeScaleBeforePause;
+    /// <summary>
+    /// Names of the on-screen buttons held down.
+    /// </summary>
+    protected HashSet<string> heldButtons = new HashSet<string>();
     protected List<TouchData> touches;
     protected float countDown;
 
@@ -67,8 +84,8 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
         Bike.EnablePhysics();
         Bike.Reset();
         Bike.HandleTriggers = true;
-        checkpointPosition = Bike.transform.position;
-        checkpointState = Bike.GetCheckpointState();
+        checkpointPosition = startPosition = Bike.transform.position;
+        checkpointState = startState = Bike.GetCheckpointState();
 
         Bike.InitDelegates(
             item => { },
@@ -101,12 +118,18 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
         }
 
         InputController.addInputReceiver(this);
-        // No coin balance or ad service here, so rewinding is offered for free.
-        UiRefsGame.RewindTimePayment = RewindTimeFor.Free;
+        UiRefsGame.StartOverlay = true;
+        UiRefsGame.Level = UiRefsGame.LastUnlockedLevel = Level;
+        UiRefsGame.Star0Time = Star0Time;
+        UiRefsGame.Star1Time = Star1Time;
+        UiRefsGame.Star2Time = Star2Time;
     }
 
     void Update()
     {
+        // A rewinder destroyed after Start (as a platform moved by position does) is left out.
+        rewinders = System.Array.FindAll(rewinders, rewinder => rewinder != null);
+
         if (Input.GetKeyDown(KeyCode.Escape) && backButtonStack.Count > 0)
         {
             foreach (Button button in FindObjectsOfType<Button>())
@@ -123,7 +146,7 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
         {
             updateRewind();
         }
-        else if (!GameOver)
+        else if (!GameOver && !UiRefsGame.Paused && !UiRefsGame.LevelFinished)
         {
             updateRiding();
         }
@@ -132,16 +155,22 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
         UiRefsGame.BoosterFuel = Bike.BoosterFuel;
         UiRefsGame.ControlScheme = ControlScheme;
         UiRefsGame.Retries = Retries;
+        UiRefsGame.ShowControls = RewindMode == null && !GameOver && !UiRefsGame.Paused && !UiRefsGame.LevelFinished;
         Cameraman2D.BoostEffectEnabled = RewindMode == null && !GameOver && UiRefsGame.BoostBtnPressed && Bike.BoosterFuel > 0;
     }
 
     protected void updateRiding()
     {
-        UiRefsGame.SpeedBtnPressed = Input.GetKey(KeyCode.UpArrow);
-        UiRefsGame.BrakeBtnPressed = Input.GetKey(KeyCode.DownArrow);
-        UiRefsGame.TiltLeftBtnPressed = Input.GetKey(KeyCode.LeftArrow);
-        UiRefsGame.TiltRightBtnPressed = Input.GetKey(KeyCode.RightArrow);
-        UiRefsGame.BoostBtnPressed = Input.GetKey(KeyCode.LeftShift);
+        UiRefsGame.SpeedBtnPressed = Input.GetKey(KeyCode.UpArrow) || heldButtons.Contains("InGameSpeedBtn");
+        UiRefsGame.BrakeBtnPressed = Input.GetKey(KeyCode.DownArrow) || heldButtons.Contains("InGameBrakeBtn");
+        UiRefsGame.TiltLeftBtnPressed = Input.GetKey(KeyCode.LeftArrow) || heldButtons.Contains("InGameTiltLeftBtn");
+        UiRefsGame.TiltRightBtnPressed = Input.GetKey(KeyCode.RightArrow) || heldButtons.Contains("InGameTiltRightBtn");
+        UiRefsGame.BoostBtnPressed = Input.GetKey(KeyCode.LeftShift) || heldButtons.Contains("BoosterBtn");
+
+        // The start overlay stays, and nothing is driven, until the first throttle.
+        if (UiRefsGame.StartOverlay && !UiRefsGame.SpeedBtnPressed)
+            return;
+        UiRefsGame.StartOverlay = false;
 
         if (UiRefsGame.SpeedBtnPressed)
             Bike.SpeedUp();
@@ -232,6 +261,38 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
         Bike.DisconnectCharacterFromBike(true);
         Bike.HandleTriggers = false;
         UiRefsGame.Retry = true;
+        UiRefsGame.UiRefsGameOutOfRetriesCtn.isShown = Retries <= 0;
+    }
+
+    public void TriggerExecuted(TriggerInLevel triggerInLevel)
+    {
+        if (triggerInLevel != FinishTrigger || GameOver || RewindMode != null || UiRefsGame.LevelFinished)
+            return;
+
+        UiRefsGame.LevelFinished = true;
+        Bike.SlowDown();
+        Bike.DontBoost();
+        UiRefsGame.OldBestTime = UiRefsGame.BestTime;
+        UiRefsGame.NewBestTime = UiRefsGame.BestTime == null || LevelTime < UiRefsGame.BestTime;
+        UiRefsGame.LevelFinishedWithNewHighscore = UiRefsGame.NewBestTime;
+        if (UiRefsGame.NewBestTime)
+            UiRefsGame.BestTime = LevelTime;
+    }
+
+    /// <summary>
+    /// Puts the bike back at position with a copy of state and uses a retry.
+    /// </summary>
+    protected void retryFrom(Vector3 position, Bike.CheckpointState state)
+    {
+        Bike.transform.position = position;
+        Bike.transform.rotation = Quaternion.identity;
+        Bike.Reset();
+        Bike.SetCheckpointState(state.Clone());
+        Bike.HandleTriggers = true;
+        GameOverDetector.SendMessage("ResetGameOverTrigger");
+        Retries--;
+        GameOver = false;
+        UiRefsGame.Retry = false;
     }
 
     protected void setRewindMode(GameRewindMode mode)
@@ -262,22 +323,43 @@ public class Main : MonoBehaviour, IUiInputReceiver, I2dInputReceiver
 
     public void OnPointerDown(GameObject target, Vector2 position)
     {
+        heldButtons.Add(target.name);
     }
 
     public void OnPointerUp(GameObject target, Vector2 position)
     {
+        heldButtons.Remove(target.name);
         switch (target.name)
         {
             case "InGameRetryFromCheckpointBtn":
-                Bike.transform.position = checkpointPosition;
-                Bike.transform.rotation = Quaternion.identity;
-                Bike.Reset();
-                Bike.SetCheckpointState(checkpointState.Clone());
-                Bike.HandleTriggers = true;
-                GameOverDetector.SendMessage("ResetGameOverTrigger");
-                Retries--;
-                GameOver = false;
-                UiRefsGame.Retry = false;
+                retryFrom(checkpointPosition, checkpointState);
+                break;
+            case "InGameRestartBtn":
+            case "RestartBtn":
+                retryFrom(startPosition, startState);
+                LevelTime = 0;
+                foreach (Rewinder rewinder in rewinders)
+                {
+                    rewinder.ResetRecords();
+                }
+                FinishTrigger.Trigger2D.gameObject.SetActive(true);
+                Time.timeScale = 1f;
+                RewindMode = null;
+                UiRefsGame.Rewind = false;
+                UiRefsGame.Paused = false;
+                UiRefsGame.LevelFinished = false;
+                UiRefsGame.StartOverlay = true;
+                break;
+            case "InGamePauseBtn":
+                UiRefsGame.Paused = !UiRefsGame.Paused;
+                if (UiRefsGame.Paused)
+                    timeScaleBeforePause = Time.timeScale;
+                Time.timeScale = UiRefsGame.Paused ? 0f : timeScaleBeforePause;
+                break;
+            case "InGameStartRewindWithCoinsBtn":
+                UiRefsStore.ShowCoinStore = true;
+                UiRefsStore.CloseOnBackBtnPress = true;
+                UiRefsStore.isShown = true;
                 break;
             case "InGameStartRewindWithForFreeBtn":
                 UiRefsGame.Retry = false;

@@ -176,7 +176,8 @@ public static class Utils
         string tag = dialogTag(owner);
         Go.removeTweenWithTag(tag);
         canvasGroup.alpha = 0f;
-        canvasGroup.alphaTo(duration, 1f).tag = tag;
+        // Time-scale independent, so a dialog also fades in while the game is paused.
+        Go.to(canvasGroup, duration, new GoTweenConfig().floatProp("alpha", 1f).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate)).tag = tag;
 
         if (movedObject != null)
         {

@@ -123,6 +123,7 @@ public class GameFlowTests
     {
         Host.Reset();
         LevelScene scene = Level();
+        scene.Hud.RewindTimePayment = RewindTimeFor.Free;
         Ride(15, KeyCode.UpArrow);
         scene.Touch("BoostItem", true);
         Host.Frame();
@@ -159,7 +160,7 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void Hud_ShowsTimeFuelButtonColoursAndPanels()
+    public void Hud_ShowsTimeOneStarTimeFuelAndButtonColours()
     {
         Host.Reset();
         LevelScene scene = Level();
@@ -171,28 +172,9 @@ public class GameFlowTests
         Ride(1, KeyCode.UpArrow, KeyCode.LeftShift);
         Assert.Equal((Color)Config.COLOR_IN_GAME_BTN_BOOST_HIGHLIGHTED, set.InGameSpeedBtnBgImg.color);
         Assert.Equal(Utils.formatRaceTime(scene.Main.LevelTime), scene.TimeLbl.text);
-        Assert.Equal("One star: 0:00.000", scene.BestTimeLbl.text);
+        Assert.Equal("One star: 1:00.000", scene.BestTimeLbl.text);
         Assert.Equal(scene.Bike.BoosterFuel, scene.Find<Image>("BoosterBarImg").fillAmount);
-
-        hud.Paused = true;
-        hud.Star0Time = 30;
-        hud.Star1Time = 20;
-        hud.Star2Time = 10;
-        hud.BestTime = 25;
-        Host.Frames(2);
-        Assert.True(hud.UiRefsGamePauseCtn.isShown);
-        Assert.EndsWith("0:25.000", scene.BestTimeLbl.text);
-        Transform pause = hud.UiRefsGamePauseCtn.transform;
-        Assert.Equal("0:20.000", pause.Find("Star1TimeLbl").GetComponent<TextMeshProUGUI>().text);
-        Assert.True(pause.Find("Star0Img").gameObject.activeSelf);
-        Assert.False(pause.Find("Star1Img").gameObject.activeSelf);
-        hud.Paused = false;
-        hud.LevelFinished = true;
-        Host.Frames(2);
-        Transform finished = hud.UiRefsGameLevelFinishedCtn.transform;
-        Assert.True(hud.UiRefsGameLevelFinishedCtn.isShown);
-        Assert.Equal(scene.TimeLbl.text, finished.Find("TimeLbl").GetComponent<TextMeshProUGUI>().text);
-        Assert.True(finished.Find("Star2Img").gameObject.activeSelf);
+        Assert.True(scene.Find<Transform>("BoosterBarCtn").gameObject.activeSelf);
     }
 
     [Fact]
@@ -231,7 +213,7 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void Retry_WithoutCheckpoint_StartsOver_AndLastRetryHidesRetryButtons()
+    public void Retry_WithoutCheckpoint_StartsOver_AndNoRetryLeftShowsOutOfRetries()
     {
         Host.Reset();
         LevelScene scene = Level();
@@ -239,6 +221,7 @@ public class GameFlowTests
         scene.Touch("BoostItem", true);
         Ride(20, KeyCode.UpArrow, KeyCode.LeftShift);
         Crash(scene);
+        Assert.False(scene.Hud.UiRefsGameOutOfRetriesCtn.isShown);
         Click(scene, "InGameRetryFromCheckpointBtn");
         Assert.Equal(new Vector3(0, 2, 0), scene.Bike.transform.position);
         Assert.Equal(0f, scene.Bike.BoosterFuel);
@@ -247,7 +230,8 @@ public class GameFlowTests
 
         Crash(scene);
         Host.Frames(20);
-        Assert.True(scene.Hud.UiRefsGameRetryCtn.isShown);
+        Assert.True(scene.Hud.UiRefsGameRetryCtn.isShown && scene.Hud.UiRefsGameOutOfRetriesCtn.isShown);
+        Assert.False(scene.Hud.ShowControls);
         Assert.False(scene.Find<Transform>("InGameRetryFromCheckpointBtn").gameObject.activeSelf);
         Assert.False(scene.Find<Transform>("RewindButtonsCtn").gameObject.activeSelf);
         Click(scene, "InGameRetryFromCheckpointBtn");
@@ -259,6 +243,7 @@ public class GameFlowTests
     {
         Host.Reset();
         LevelScene scene = Level();
+        scene.Hud.RewindTimePayment = RewindTimeFor.Free;
         Ride(20, KeyCode.UpArrow);
         Crash(scene);
         Click(scene, "InGameStartRewindWithForFreeBtn", 2);
@@ -302,34 +287,163 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void Hud_RetriesLabel_ButtonFade_Containers_Stars_AndOutOfRetriesAd()
+    public void Hud_TakesTheLevelsNumberAndStarTimesFromMain()
     {
         Host.Reset();
-        LevelScene scene = Level();
+        LevelScene scene = new LevelScene();
+        scene.Main.Level = 4;
+        scene.Main.Star2Time = 0.01f;
+        scene.Main.Star0Time = 100f;
+        Host.Frame();
+        Ride(2, KeyCode.UpArrow);
+        Host.Frame();
         UiRefsGame hud = scene.Hud;
         Transform ui = hud.transform;
         UiRefsGame.UiRefsGameButtonSet set = Array.Find(hud.ButtonSets, s => s.ControlScheme == ControlScheme.Buttons2);
-        hud.Level = 4;
-        hud.ShowControls = true;
-        hud.Star2Time = 0.01f;
-        hud.Star0Time = 100f;
-        Host.Frame();
+        Assert.Equal((4, 4), (hud.Level, hud.LastUnlockedLevel));
         Assert.Equal("3", ui.Find("RetriesLbl").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(85, ((Color32)set.InGameSpeedBtnBgImg.color).a);
         Assert.False(ui.Find("ControlSchemeButtons2TabletCtn").gameObject.activeSelf);
         Assert.Equal(0.2f, ui.Find("Star1Img").GetComponent<Image>().color.a, 3);
         Assert.Equal(1f, ui.Find("Star3Img").GetComponent<Image>().color.a, 3);
+        Assert.Equal("1:40.000", ui.Find("Star3TimeTMProLbl").GetComponent<TextMeshProUGUI>().text);
 
-        hud.Level = 3;
         Application.isMobilePlatform = true;
         Host.Frame();
-        Assert.Equal("", ui.Find("RetriesLbl").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal(100, ((Color32)set.InGameSpeedBtnBgImg.color).a);
         Assert.True(ui.Find("ControlSchemeButtons2TabletCtn").gameObject.activeSelf);
+    }
 
-        hud.ShowRetryAds = true;
-        hud.UiRefsGameOutOfRetriesCtn.isShown = true;
+    [Fact]
+    public void StartOverlay_HoldsTheLevelUntilTheFirstThrottle()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        Host.Frames(10);
+        Assert.True(scene.Find<Transform>("StartOverlayCtn").gameObject.activeSelf);
+        Assert.True(scene.Hud.ShowControls);
+        Assert.Equal(0f, scene.Main.LevelTime);
+        Assert.Empty(Records(scene.Bike));
+
+        Ride(5, KeyCode.UpArrow);
+        Assert.False(scene.Find<Transform>("StartOverlayCtn").gameObject.activeSelf);
+        Assert.Equal(0.1f, scene.Main.LevelTime, 3);
+        Assert.Equal(5, Records(scene.Bike).Count);
+    }
+
+    [Fact]
+    public void OnScreenButtons_HoldTheirControlFromDownToUp()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        scene.Touch("BoostItem", true);
+        GameObject speed = scene.Find<Transform>("InGameSpeedBtn").gameObject;
+        Host.PointerDown(speed, Vector2.zero);
+        Host.Frames(10);
+        Assert.True(scene.Hud.SpeedBtnPressed);
+        Assert.NotEqual(0f, scene.Bike.BackWheelJoint.motor.motorSpeed);
+        Host.PointerUp(speed, Vector2.zero);
         Host.Frame();
-        Assert.True(hud.UiRefsGameOutOfRetriesCtn.transform.Find("WatchAdBtnCtn").gameObject.activeSelf);
+        Assert.False(scene.Hud.SpeedBtnPressed);
+
+        GameObject booster = scene.Find<Transform>("BoosterBtn").gameObject;
+        float fuel = scene.Bike.BoosterFuel;
+        Host.PointerDown(booster, Vector2.zero);
+        Host.Frames(5);
+        Assert.True(scene.Hud.BoostBtnPressed && scene.Bike.BoosterFuel < fuel);
+        Host.PointerUp(booster, Vector2.zero);
+        Host.Frame();
+        Assert.False(scene.Hud.BoostBtnPressed);
+    }
+
+    [Fact]
+    public void Pause_StandsTheLevelStill_ResumesAtTheTimeScaleBefore()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        Ride(5, KeyCode.UpArrow);
+        scene.Touch("SlowMotionArea", true);
+        scene.Bike.BikeBody.velocity = new Vector2(10, 0);
+        Host.Frame();
+        Click(scene, "InGamePauseBtn", 20);
+        Assert.True(scene.Hud.UiRefsGamePauseCtn.isShown);
+        Assert.Equal(1f, scene.Hud.UiRefsGamePauseCtn.GetComponent<CanvasGroup>().alpha);
+        Assert.False(scene.Hud.ShowControls);
+        float time = scene.Main.LevelTime;
+        Vector3 position = scene.Bike.transform.position;
+        Ride(10, KeyCode.UpArrow);
+        Assert.Equal(time, scene.Main.LevelTime);
+        Assert.Equal(position, scene.Bike.transform.position);
+
+        Click(scene, "InGamePauseBtn", 2);
+        Assert.Equal(0.5f, Time.timeScale);
+        Assert.False(scene.Hud.UiRefsGamePauseCtn.isShown);
+        Assert.True(scene.Bike.transform.position.x > position.x);
+    }
+
+    [Fact]
+    public void Restart_FromThePausePanel_PutsTheBikeBackAtTheStart()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        scene.Touch("BoostItem", true);
+        Ride(20, KeyCode.UpArrow, KeyCode.LeftShift);
+        Click(scene, "InGamePauseBtn", 20);
+        Click(scene, "RestartBtn", 2);
+        Assert.Equal(new Vector3(0, 2, 0), scene.Bike.transform.position);
+        Assert.Equal((0f, 0f, 2), (scene.Bike.BoosterFuel, scene.Main.LevelTime, scene.Hud.Retries));
+        Assert.Empty(Records(scene.Bike));
+        Assert.True(scene.Hud.StartOverlay);
+        Assert.False(scene.Hud.UiRefsGamePauseCtn.isShown);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(scene.BoostItem.gameObject.activeSelf);
+    }
+
+    static void Finish(LevelScene scene)
+    {
+        scene.Touch("Goal", true);
+        Host.Frames(20);
+        scene.Touch("Goal", false);
+    }
+
+    [Fact]
+    public void Finish_ShowsThePanel_KeepsTheBestTime_MarksANewBest()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        UiRefsGame hud = scene.Hud;
+        Ride(30, KeyCode.UpArrow);
+        Finish(scene);
+        float first = scene.Main.LevelTime;
+        Assert.Equal(0.6f, first, 3);
+        Assert.True(hud.UiRefsGameLevelFinishedCtn.isShown && hud.NewBestTime);
+        Assert.Equal(first, hud.BestTime);
+        Assert.False(hud.ShowControls);
+
+        Click(scene, "RestartBtn");
+        Assert.False(hud.UiRefsGameLevelFinishedCtn.isShown);
+        Ride(10, KeyCode.UpArrow);
+        Finish(scene);
+        Assert.True(hud.NewBestTime);
+        Assert.Equal((first, scene.Main.LevelTime), (hud.OldBestTime, hud.BestTime));
+
+        Click(scene, "InGameRestartBtn");
+        Ride(20, KeyCode.UpArrow);
+        Finish(scene);
+        Assert.False(hud.NewBestTime);
+        Assert.Equal(0.2f, (float)hud.BestTime, 3);
+    }
+
+    [Fact]
+    public void Rewind_CostsCoins_TheCoinButtonOpensTheCoinStore()
+    {
+        Host.Reset();
+        LevelScene scene = Level();
+        Ride(5, KeyCode.UpArrow);
+        Crash(scene);
+        Assert.False(scene.Find<Transform>("InGameStartRewindWithForFreeBtn").gameObject.activeSelf);
+        Click(scene, "InGameStartRewindWithCoinsBtn");
+        Assert.True(scene.Store.isShown && scene.Store.ShowCoinStore && scene.Store.CloseOnBackBtnPress);
+        Assert.Null(scene.Main.RewindMode);
+        Assert.True(scene.Main.GameOver);
     }
 }

@@ -144,10 +144,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VanishedHingeKeepsItsRewinderRecording()
+        public void VanishedHingeKeepsRecording_PlatformsRemovedBodyRewinderIsLeftOut()
         {
             Host.Reset();
             Scene scene = new Scene();
+            ObstaclePlatform platform = Obstacle<ObstaclePlatform>(scene, "Platform");
+            Rewinder removed = platform.gameObject.AddComponent<RewinderForRigidBody2D>();
             ObstacleHinge hinge = Obstacle<ObstacleHinge>(scene, "Hinge");
             hinge.VanishAfterAutoDeactivation = true;
             Rewinder rewinder = hinge.gameObject.AddComponent<RewinderForScript>();
@@ -162,6 +164,7 @@ namespace Game.Tests
             Assert.Equal(Mathf.RoundToInt(scene.Main.LevelTime * 1000f), rewinder.GetLastRecord().TimeInMillisec);
             hinge.RewindSetState(rewinder.GetFirstRecord().State);
             Assert.True(hinge.GetComponent<BoxCollider2D>().enabled);
+            Assert.Empty(removed.GetAllRecords());
         }
 
         [Fact]

@@ -112,6 +112,9 @@ namespace Game.Tests
             Bike bike = scene.Bike;
             Host.Frame();
             scene.SetGround(true);
+            Host.Keys.Add(KeyCode.UpArrow);
+            Host.Frame();
+            Host.Keys.Clear();
             bike.BikeBody.velocity = new Vector2(10, 0);
             Host.Keys.Add(KeyCode.DownArrow);
             Host.Frames(3);

@@ -251,6 +251,7 @@ namespace Game.Tests
                 Host.Frame();
                 Host.Touches.Add(new Touch { position = new Vector2(100, 360), phase = TouchPhase.Stationary });
                 Host.Acceleration = new Vector3(-0.125f, 0, 0);
+                Host.Keys.Add(KeyCode.UpArrow);
                 Host.Frames(4);
                 Assert.True(scene.Bike.BikeBody.angularVelocity > 0);
                 Assert.Equal(-0.5f, scene.AccelerationInput.Value, 3);

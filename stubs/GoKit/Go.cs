@@ -5,7 +5,7 @@ public static class Go
 {
     static readonly List<AbstractGoTween> _tweens = new List<AbstractGoTween>();
 
-    // Starts a tween of target's properties over duration seconds of scaled time.
+    // Starts a tween of target's properties over duration seconds of scaled time (unscaled by its update type).
     public static GoTween to(object target, float duration, GoTweenConfig config)
     {
         var tween = new GoTween(target, duration, config);
@@ -36,10 +36,10 @@ public static class Go
         }
     }
 
-    // Stand-in only: the host loop calls this once a frame, after Update, with the scaled frame time.
+    // Stand-in only: the host loop calls this once a frame, after Update, with the scaled and unscaled frame time.
     // Tweens started during this call first move in the next frame. A tween whose target object was
     // destroyed is dropped (GoKit validates targets each tick).
-    public static void HostUpdate(float deltaTime)
+    public static void HostUpdate(float deltaTime, float unscaledDeltaTime)
     {
         foreach (var tween in _tweens.ToArray())
         {
@@ -47,7 +47,7 @@ public static class Go
             {
                 continue;
             }
-            if (tween.targetIsDestroyed() || tween.update(deltaTime))
+            if (tween.targetIsDestroyed() || tween.update(tween._updateType == GoUpdateType.Update ? deltaTime : unscaledDeltaTime))
             {
                 removeTween(tween);
             }

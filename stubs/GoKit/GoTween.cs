@@ -9,6 +9,7 @@ public abstract class AbstractGoTween
 
     protected Action<AbstractGoTween> _onComplete;
     internal bool _isRemoved;
+    internal GoUpdateType _updateType;
 
     public void setOnCompleteHandler(Action<AbstractGoTween> onComplete)
     {
@@ -48,6 +49,7 @@ public class GoTween : AbstractGoTween
         _loopType = config.loopType;
         _easeType = config.easeType;
         _isFrom = config.isFrom;
+        _updateType = config.updateType;
         _onComplete = config.onCompleteHandler;
         foreach (var property in config.tweenProperties)
         {

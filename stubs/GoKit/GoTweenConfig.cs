@@ -11,6 +11,13 @@ public enum GoEaseType
     QuadInOut
 }
 
+// A time-scale independent tween runs on the frame's unscaled time, also while Time.timeScale is 0.
+public enum GoUpdateType
+{
+    Update,
+    TimeScaleIndependentUpdate
+}
+
 public enum GoLoopType
 {
     RestartFromBeginning,
@@ -25,6 +32,7 @@ public class GoTweenConfig
     public int iterations = 1;
     public GoLoopType loopType = GoLoopType.RestartFromBeginning;
     public GoEaseType easeType = GoEaseType.Linear;
+    public GoUpdateType updateType = GoUpdateType.Update;
     // A from-tween starts at the given values and ends at the current ones.
     public bool isFrom;
     public Action<AbstractGoTween> onCompleteHandler;
@@ -86,6 +94,12 @@ public class GoTweenConfig
     public GoTweenConfig setEaseType(GoEaseType easeType)
     {
         this.easeType = easeType;
+        return this;
+    }
+
+    public GoTweenConfig setUpdateType(GoUpdateType updateType)
+    {
+        this.updateType = updateType;
         return this;
     }
 

@@ -5,7 +5,7 @@
 //      active enabled behaviour (Start first where due; Time.deltaTime reads Time.fixedDeltaTime), then
 //      Physics2D.HostStep(Time.fixedDeltaTime);
 //   3. Update (Start first where due) with Time.deltaTime = 0.02 * Time.timeScale;
-//   4. due Invoke calls and coroutines; 5. Go.HostUpdate(Time.deltaTime) (GoKit tweens).
+//   4. due Invoke calls and coroutines; 5. Go.HostUpdate(Time.deltaTime, 0.02) (GoKit tweens).
 // Behaviours awoken during a frame start in the next frame. Host.Frames(n) runs n frames.
 // Host.Reset() destroys every object and restores Time, Input, Screen, Application, SystemInfo and gravity defaults.
 // Host.UnloadScene() destroys every object not kept by DontDestroyOnLoad (what a scene load does).
@@ -69,7 +69,7 @@ namespace UnityEngine
             RunMessage("Update");
             RunInvokes();
             RunCoroutines();
-            Go.HostUpdate(Time.deltaTime);
+            Go.HostUpdate(Time.deltaTime, FrameLength);
 
             behaviours.RemoveAll(b => b.destroyed);
             coroutines.RemoveAll(c => c.done);
