@@ -216,6 +216,7 @@ public class LevelScene
         GameObject eventSystemGo = Child("EventSystem", Root);
         EventSystem = eventSystemGo.AddComponent<EventSystem>();
         GameObject canvasGo = Child("Canvas", Root);
+        canvasGo.AddComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
         Canvas = canvasGo.AddComponent<Canvas>();
 
         Hud = Panel<UiRefsGame>("UiRefsGame", canvasGo, true);
@@ -263,6 +264,7 @@ public class LevelScene
             GameObject bike = Child("Bike" + i, bikes.scrollRect.content.gameObject);
             bikes.snapTargets[i] = bike.AddComponent<RectTransform>();
             bikes.snapTargets[i].localPosition = new Vector3(i * 300, 0, 0);
+            bike.AddComponent<CanvasGroup>();
             Fill(bike.AddComponent<UiRefsStoreBikesScrollItem>(), bike.transform, true);
         }
         Voucher = Panel<UiRefsVoucherCtn>("UiRefsVoucherCtn", canvasGo, false);

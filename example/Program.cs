@@ -79,7 +79,7 @@ public static class Program
         List<string> panels = new List<string>();
         foreach (UiRefs panel in scene.Root.GetComponentsInChildren<UiRefs>(true))
         {
-            if (panel.isShown && panel != scene.Hud)
+            if (panel.isShown && panel.transform.gameObject.activeInHierarchy && panel != scene.Hud)
             {
                 panels.Add(panel.getName());
             }

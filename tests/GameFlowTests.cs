@@ -445,5 +445,8 @@ public class GameFlowTests
         Assert.True(scene.Store.isShown && scene.Store.ShowCoinStore && scene.Store.CloseOnBackBtnPress);
         Assert.Null(scene.Main.RewindMode);
         Assert.True(scene.Main.GameOver);
+        scene.Store.ShowBikeStore = true;
+        Host.Frames(20);
+        Assert.True(scene.Store.UiRefsStoreBikes.isShown);
     }
 }
