@@ -105,7 +105,7 @@ public class Cameraman2D : MonoBehaviour, IRewindable
 
                 var nextAngles = cam.transform.eulerAngles;
                 nextAngles.z = preShakeZRotation + Mathf.Clamp(currentRotationShakeValue, -maxRotZ, maxRotZ);
-                nextAngles.z = Mathf.Clamp(nextAngles.z, -maxRotZ, maxRotZ);
+                nextAngles.z = Mathf.Clamp(Mathf.DeltaAngle(0f, nextAngles.z), -maxRotZ, maxRotZ);
                 cam.transform.eulerAngles = nextAngles;
             }
             else
@@ -326,7 +326,7 @@ public class Cameraman2D : MonoBehaviour, IRewindable
 
         targetOrthographicSize = s.TargetOrthographicSize;
         
-        isShakingRotation = s.IsShakingRotation;
+        isShakingRotation = s.IsShakingRotation && rotationShakeTargetCam != null;
 
         BoostEffectEnabled = s.BoostEffectEnabled;
 

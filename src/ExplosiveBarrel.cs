@@ -96,7 +96,7 @@ public class ExplosiveBarrel : MonoBehaviour, ITrigger2DReceiver, IRewindable
     }
     /// <summary>
     /// Seeds the receiver list with level objects that carry IExplosionReceiver scripts. An object
-    /// gets one entry per matching script, and null array entries are skipped.
+    /// gets one entry however many matching scripts it carries, and null array entries are skipped.
     /// </summary>
     public void Awake()
 	{
@@ -111,7 +111,10 @@ public class ExplosiveBarrel : MonoBehaviour, ITrigger2DReceiver, IRewindable
                 Utils.GetScriptsWithInterface(out scriptsWithInterface, receiver);
                 foreach (IExplosionReceiver script in scriptsWithInterface)
                 {
-                    registeredExplosionReceivers.Add(((MonoBehaviour)script).gameObject);
+                    if (false == registeredExplosionReceivers.Contains(((MonoBehaviour)script).gameObject))
+                    {
+                        registeredExplosionReceivers.Add(((MonoBehaviour)script).gameObject);
+                    }
                 }
             }
         }
@@ -279,7 +282,9 @@ public class ExplosiveBarrel : MonoBehaviour, ITrigger2DReceiver, IRewindable
 
     /// <summary>
     /// State must be a RewindableExplosiveBarrelRecord; otherwise `as` yields null and the first
-    /// field access throws. Each trigger whose flag is set stays disabled so it cannot fire again.
+    /// field access throws. The remote and explosion triggers stay disabled once their flag is set,
+    /// so they cannot fire again; the registration trigger stays active until the explosion, as in
+    /// play. The receiver list is copied, so the record keeps its own.
     /// </summary>
     public void RewindSetState(object state)
     {
@@ -292,12 +297,12 @@ public class ExplosiveBarrel : MonoBehaviour, ITrigger2DReceiver, IRewindable
         this.ExplosionTimer = record.ExplosionTimer;
 
         this.RemoteTrigger.gameObject.SetActive(!remoteTriggered); // Hide trigger when already activated
-        this.RegistrationTrigger.gameObject.SetActive(!timerDistanceTriggered); // Hide trigger when already activated
+        this.RegistrationTrigger.gameObject.SetActive(!exploded); // Keeps registering until the explosion, as in play
         this.ExplosionTrigger.gameObject.SetActive(!explosionDistanceTriggered); // Hide trigger when already activated
 
         this.gameObject.GetComponent<SpriteRenderer>().sprite = record.BarrelSprite;
         this.gameObject.GetComponent<SpriteRenderer>().enabled = record.IsBarrelSpriteEnabled;
-        this.registeredExplosionReceivers = record.RegisteredExplosionReceivers;
+        this.registeredExplosionReceivers = record.RegisteredExplosionReceivers == null ? null : new List<GameObject>(record.RegisteredExplosionReceivers);
     }
 
 

@@ -34,7 +34,7 @@ public class MovingGrass : MonoBehaviour
 		if(AutoMove)
 		{
 			// Auto sway starts from the second frame on; StartAutomaticMovement ignores calls
-			// while a sway tween is still running.
+			// while a sway or push tween is still running.
 			_frameCounter++;
 			if(_frameCounter>1)
 			{
@@ -160,7 +160,7 @@ public class MovingGrass : MonoBehaviour
 	
 	public void StartAutomaticMovement(float angle, float duration)
 	{
-		if (_currentAutoTween == null)
+		if (_currentAutoTween == null && _currentOnTriggerTween == null)
 		{
 			GoTweenConfig config = new GoTweenConfig().localRotation(new Vector3(0, 0, angle), false);
 			

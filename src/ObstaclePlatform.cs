@@ -92,10 +92,10 @@ public class ObstaclePlatform : MonoBehaviour, ITriggerInLevelReceiver, ITrigger
 						// Arrival needs both axes within 0.1 of the end in the direction of
 						// travel; then the position snaps to EndPosition.
 						if( (movementDirectionX >= 0 && EndPosition.x - targetPosition.x < 0.1f) || 
-							(movementDirectionX < 0 && EndPosition.x - targetPosition.x > 0.1f))
+							(movementDirectionX < 0 && EndPosition.x - targetPosition.x > -0.1f))
 						{
 							if( (movementDirectionY >= 0 && EndPosition.y - targetPosition.y < 0.1f) || 
-								(movementDirectionY < 0 && EndPosition.y - targetPosition.y > 0.1f))
+								(movementDirectionY < 0 && EndPosition.y - targetPosition.y > -0.1f))
 							{
 								isMoving = false;
 								transform.localPosition = EndPosition;
@@ -115,10 +115,10 @@ public class ObstaclePlatform : MonoBehaviour, ITriggerInLevelReceiver, ITrigger
 						Vector3 followerRigidPos = transform.localPosition + RigidBody.gameObject.transform.localPosition - new Vector3(0,-1.5f,0);
 						
 						if( (movementDirectionX >= 0 && EndPosition.x - followerRigidPos.x < 0.1f) || 
-							(movementDirectionX < 0 && EndPosition.x - followerRigidPos.x > 0.1f))
+							(movementDirectionX < 0 && EndPosition.x - followerRigidPos.x > -0.1f))
 						{
 							if( (movementDirectionY >= 0 && EndPosition.y - followerRigidPos.y < 0.1f) || 
-								(movementDirectionY < 0 && EndPosition.y - followerRigidPos.y > 0.1f))
+								(movementDirectionY < 0 && EndPosition.y - followerRigidPos.y > -0.1f))
 							{
 								isMoving = false;
 								
@@ -216,9 +216,10 @@ public class ObstaclePlatform : MonoBehaviour, ITriggerInLevelReceiver, ITrigger
 		hasBeenActivated = record.HasBeenActivated;
 		
 		isMoving  = record.IsMoving;
-		// Restoring targetPosition puts a position-driven platform back where it was, since
-		// FixedUpdate applies it while moving.
+		// Restoring targetPosition puts a position-driven platform back where it was, also when
+		// it is not moving and FixedUpdate does not apply it.
 		targetPosition = record.TargetPosition;
+		transform.localPosition = targetPosition;
 	}
 	
 	public object RewindGetState ()

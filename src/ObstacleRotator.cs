@@ -65,7 +65,7 @@ public class ObstacleRotator : MonoBehaviour, ITriggerInLevelReceiver, ITriggerA
 					targetRotation += rotationDirection * RotationSpeed * Time.deltaTime;
 					// Stops within one degree of EndRotation in the sweep direction, then snaps to
 					// it exactly, so the end angle never overshoots.
-					if ((rotationDirection >= 0 && (EndRotation - targetRotation) < 1) || (rotationDirection < 0 && (EndRotation - targetRotation) > 1)) {
+					if ((rotationDirection >= 0 && (EndRotation - targetRotation) < 1) || (rotationDirection < 0 && (EndRotation - targetRotation) > -1)) {
 						rotationIsRunnig = false;
 						targetRotation = EndRotation;
 						Vector3 rotation = transform.localEulerAngles;

@@ -144,19 +144,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VanishedHingeKeepsRecording_PlatformsRemovedBodyRewinderIsLeftOut()
+        public void VanishedHingeKeepsRecording_StoppedPlatformRewindsBack_RemovedBodyRewinderIsLeftOut()
         {
             Host.Reset();
             Scene scene = new Scene();
             ObstaclePlatform platform = Obstacle<ObstaclePlatform>(scene, "Platform");
+            platform.EndPosition = new Vector3(100, 0, 0);
             Rewinder removed = platform.gameObject.AddComponent<RewinderForRigidBody2D>();
             ObstacleHinge hinge = Obstacle<ObstacleHinge>(scene, "Hinge");
             hinge.VanishAfterAutoDeactivation = true;
             Rewinder rewinder = hinge.gameObject.AddComponent<RewinderForScript>();
             ((RewinderForScript)rewinder).IRewindable = hinge;
-            scene.AddTrigger("HingeTrigger", TriggerInLevel.TriggerKey.Trigger, hinge.gameObject);
+            scene.AddTrigger("HingeTrigger", TriggerInLevel.TriggerKey.Trigger, hinge.gameObject, platform.gameObject);
             Host.Keys.Add(KeyCode.UpArrow);
             Host.Frame();
+            object platformBefore = platform.RewindGetState();
 
             scene.Touch("HingeTrigger", true);
             Host.Frames(25);
@@ -165,6 +167,9 @@ namespace Game.Tests
             hinge.RewindSetState(rewinder.GetFirstRecord().State);
             Assert.True(hinge.GetComponent<BoxCollider2D>().enabled);
             Assert.Empty(removed.GetAllRecords());
+            Assert.True(platform.transform.localPosition.x > 0);
+            platform.RewindSetState(platformBefore);
+            Assert.Equal(0f, platform.transform.localPosition.x);
         }
 
         [Fact]
@@ -211,6 +216,7 @@ namespace Game.Tests
             LevelScene scene = new LevelScene();
             Host.Frame();
             ExplosiveBarrel barrel = scene.Barrel;
+            object beforeExplosion = barrel.RewindGetState();
             SpriteRenderer sprite = barrel.GetComponent<SpriteRenderer>();
             scene.Bike.transform.position = new Vector3(102, 1.5f, 0);
             scene.Obstacle.transform.position = new Vector3(98, 1, 0);
@@ -226,6 +232,16 @@ namespace Game.Tests
             Assert.True(barrel.ExplosionParticles.isPlaying);
             // Centres of mass 2 from the barrel: 1 - (2 - 0.5) / (3 - 0.5) = 0.4 of the force 500.
             Assert.Equal(200f / 20f, scene.Bike.BikeBody.velocity.x - bikeVelocity.x, 2);
+            Assert.Equal(-200f, scene.Obstacle.RigidBody.velocity.x, 2);
+
+            // Rewound to before the explosion twice, with an explosion between: the record keeps its receivers.
+            for (int i = 0; i < 2; i++)
+            {
+                barrel.RewindSetState(beforeExplosion);
+                scene.Obstacle.RigidBody.velocity = Vector2.zero;
+                scene.Touch("ExplosionTrigger", true);
+                Host.Frame();
+            }
             Assert.Equal(-200f, scene.Obstacle.RigidBody.velocity.x, 2);
         }
 

@@ -155,6 +155,7 @@ namespace Game.Tests
             grass.bikeExhaustLayer = 1 << ExhaustLayer;
             MovingGrass swayingGrass = Part<MovingGrass>(scene, "SwayingGrass");
             swayingGrass.AutoMove = true;
+            swayingGrass.bikeLayer = 1 << BikeLayer;
             MovingTree tree = Part<MovingTree>(scene, "Tree");
             tree.bikeLayer = 1 << BikeLayer;
             tree.AutoMove = true;
@@ -165,12 +166,14 @@ namespace Game.Tests
             sparks.particleSystems = new[] { LevelScene.Child("SparksPs", sparks.gameObject).AddComponent<ParticleSystem>() };
             Host.Frames(5);
             Assert.InRange(Z(tree), 0.001f, 5f);
+            Assert.InRange(Z(swayingGrass), 0.001f, 5f);
 
-            Pass(scene, exhaust, new Vector2(10, 0), grass, tree, treeFire, sparks);
+            // A push stops the grass's own sway until the push is over.
+            Pass(scene, exhaust, new Vector2(10, 0), grass, swayingGrass, tree, treeFire, sparks);
             Host.Frames(20);
             Assert.InRange(Z(grass), -81f, -39f);
+            Assert.InRange(Z(swayingGrass), -81f, -39f);
             Assert.InRange(Z(tree), -2.01f, -0.99f);
-            Assert.InRange(Z(swayingGrass), 0.001f, 5f);
             Assert.True(grass.fireParticles.isPlaying && grass.smokeParticles.isPlaying);
             Assert.True(tree.leafParticles.isPlaying);
             Assert.Equal(10f, tree.leafParticles.startSpeed, 3);
