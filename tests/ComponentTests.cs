@@ -315,6 +315,9 @@ public class ComponentTests
         var image = Ui("Image", canvas).AddComponent<Image>();
         image.color = new Color(1f, 0.5f, 0f, 1f);
         image.alphaTo(0.5f, 0.2f);
+        var faded = Ui("Faded", canvas).AddComponent<Image>();
+        faded.color = new Color(1f, 0.5f, 0f, 1f);
+        faded.alphaTo(0.5f, -0.25f, true);
         image.fillAmountTo(0.5f, 0.25f);
         RectTransform rect = image.rectTransform;
         rect.anchoredPosition = new Vector2(10, 20);
@@ -334,6 +337,7 @@ public class ComponentTests
         Host.Frames(20);
         Assert.Equal(0.2f, image.color.a, 3);
         Assert.Equal(0.5f, image.color.g, 3);
+        Assert.Equal(new Color(1f, 0.5f, 0f, 0.75f), faded.color);
         Assert.Equal(0.25f, image.fillAmount, 3);
         Assert.Equal((100f, 20f), (rect.anchoredPosition.x, rect.anchoredPosition.y));
         Assert.Equal((3f, -46f), (relative.anchoredPosition.x, relative.anchoredPosition.y));
@@ -353,6 +357,8 @@ public class ComponentTests
         RectTransform rect = child.GetRectTransform();
         rect.anchorMin = Vector2.zero;
         rect.anchorMax = Vector2.one;
+        rect.SetLocalScale(2f);
+        Assert.Equal(new Vector3(2f, 1f, 1f), rect.localScale);
         rect.SetOffset(-10, -20, 30, 50);
         Assert.Equal((50f, 30f, -20f, -10f), (rect.offsetMin.x, rect.offsetMin.y, rect.offsetMax.x, rect.offsetMax.y));
         child.AnchorsToCorners();

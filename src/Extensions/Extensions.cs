@@ -23,8 +23,8 @@ namespace Extensions
         }
         public static void SetLocalScale(this RectTransform trans, float scaleX = 1f, float scaleY = 1f)
         {
-			// The Vector2 converts with z = 0, so the z scale is set to 0.
-			trans.localScale = new Vector2(scaleX, scaleY);
+			// The z scale stays 1, so the transform is not flattened.
+			trans.localScale = new Vector3(scaleX, scaleY, 1f);
         }
         /// <summary>
         /// Arguments run top, right, bottom, left. Right and top go into offsetMax unchanged, so

@@ -17,26 +17,27 @@ public static class GoKitTweenExtensions
     public static GoTween alphaTo( this Graphic self, string propertyName, float duration, float endValue, bool isRelative = false, float delay = 0f )
     {
         // Reads the current colour through GoKit's property getter, so the tween target keeps the
-        // present RGB and changes only one channel.
-        Color color = GoTweenUtils.getterForProperty<System.Func<Color>>( self, propertyName )();
+        // present RGB and changes only one channel. A relative tween adds its target to the colour,
+        // so it starts from clear instead.
+        Color color = isRelative ? Color.clear : GoTweenUtils.getterForProperty<System.Func<Color>>( self, propertyName )();
         color.a = endValue;
         return Go.to( self, duration, new GoTweenConfig().colorProp( propertyName, color, isRelative ).setDelay( delay ) );
     }
         public static GoTween redTo(this Graphic self, string propertyName, float duration, float endValue, bool isRelative = false, float delay = 0f)
         {
-            Color color = GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
+            Color color = isRelative ? Color.clear : GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
             color.r = endValue;
             return Go.to(self, duration, new GoTweenConfig().colorProp(propertyName, color, isRelative).setDelay(delay));
         }
         public static GoTween greenTo(this Graphic self, string propertyName, float duration, float endValue, bool isRelative = false, float delay = 0f)
         {
-            Color color = GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
+            Color color = isRelative ? Color.clear : GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
             color.g = endValue;
             return Go.to(self, duration, new GoTweenConfig().colorProp(propertyName, color, isRelative).setDelay(delay));
         }
         public static GoTween blueTo(this Graphic self, string propertyName, float duration, float endValue, bool isRelative = false, float delay = 0f)
         {
-            Color color = GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
+            Color color = isRelative ? Color.clear : GoTweenUtils.getterForProperty<System.Func<Color>>(self, propertyName)();
             color.b = endValue;
             return Go.to(self, duration, new GoTweenConfig().colorProp(propertyName, color, isRelative).setDelay(delay));
         }
