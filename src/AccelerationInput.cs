@@ -75,7 +75,10 @@ public class AccelerationInput : MonoBehaviour
 		}
 		
 		// remove unused values
-		this.accelerationValues.RemoveAll (a => a.time > this.valueChangeTimeThreshold && this.accelerationValues.Count > 3);
+		while (this.accelerationValues.Count > 3 && this.accelerationValues[0].time > this.valueChangeTimeThreshold)
+		{
+			this.accelerationValues.RemoveAt (0);
+		}
 		
 		// add current value
 		this.accelerationValues.Add (new AccelerationValue (0.0f, Input.acceleration.x));

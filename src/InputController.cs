@@ -38,10 +38,6 @@ public class InputController : MonoBehaviour {
 				if (touch.phase == TouchPhase.Canceled) { touchState = TouchState.Exit; }
 				touchDatas.Add(new TouchData(touchPos2D, touchState, touchIndex));
 
-				foreach (I2dInputReceiver inputReceiver in inputReceivers) {
-          inputReceiver.receiveInput2D(touchDatas);
-				}
-
 				touchIndex++;
 
 				// With a zero direction, the raycast tests only the point itself.
@@ -57,6 +53,10 @@ public class InputController : MonoBehaviour {
 					if (touch.phase == TouchPhase.Ended) { target.SendMessage("OnTouchUp", hit.point, SendMessageOptions.DontRequireReceiver); }
 					if (touch.phase == TouchPhase.Canceled) { target.SendMessage("OnTouchExit", hit.point, SendMessageOptions.DontRequireReceiver); }
 				}
+			}
+
+			foreach (I2dInputReceiver inputReceiver in inputReceivers) {
+				inputReceiver.receiveInput2D(touchDatas);
 			}
 			
 			// An object still hit by any current touch gets no exit, even if a different finger

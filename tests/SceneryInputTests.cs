@@ -304,8 +304,12 @@ namespace Game.Tests
             pad.layer = 0;
             Host.Touches[0] = new Touch { position = center, phase = TouchPhase.Began };
             Host.Frame();
-            Assert.Equal(new[] { "2D:Down", "Down", "2D:Stay", "Stay", "2D:Up", "Up", "2D:Stay", "Stay", "2D:Stay", "Exit",
-                "2D:Exit", "Exit", "2D:Down", "Exit" }, log.Calls);
+            Assert.Equal(new[] { "Down", "2D:Down", "Stay", "2D:Stay", "Up", "2D:Up", "Stay", "2D:Stay", "2D:Stay", "Exit",
+                "Exit", "2D:Exit", "2D:Down", "Exit" }, log.Calls);
+            log.Calls.Clear();
+            Host.Touches.Add(new Touch { position = Vector2.zero, phase = TouchPhase.Began });
+            Host.Frame();
+            Assert.Equal(new[] { "2D:Down" }, log.Calls);
         }
 
         [Fact]
