@@ -50,6 +50,11 @@ public class ScrollViewStoreBikes : MonoBehaviour {
 		LeanTouch.OnFingerUp += this.onFingerUp;
 	}
 	
+	private void OnDestroy () {
+		LeanTouch.OnFingerDown -= this.onFingerDown;
+		LeanTouch.OnFingerUp -= this.onFingerUp;
+	}
+	
 	private void FixedUpdate()
 	{
 		// SNAP!!!

@@ -85,6 +85,13 @@ public class ScrollViewWithButtons : MonoBehaviour
     LeanTouch.OnFingerDown += this.onFingerDown;
     LeanTouch.OnFingerUp += this.onFingerUp;
   }
+
+  private void OnDestroy ()
+  {
+    LeanTouch.OnFingerTap -= this.onFingerTap;
+    LeanTouch.OnFingerDown -= this.onFingerDown;
+    LeanTouch.OnFingerUp -= this.onFingerUp;
+  }
 	
 	private void FixedUpdate()
 	{
@@ -176,7 +183,7 @@ public class ScrollViewWithButtons : MonoBehaviour
 
     if (EnableKeyControls && this.gameObject.activeInHierarchy) {
       // Left and Right step only into an active neighbour. With no current item, Left snaps to the
-      // first and Right to the second.
+      // first and Right to the second (the first if there is only one).
       if (Input.GetKeyDown(KeyCode.LeftArrow) && snapTargets.Length > 0) {
         if (currentSnapTargetIndex == null) {
           _snapTo(0);
@@ -187,7 +194,7 @@ public class ScrollViewWithButtons : MonoBehaviour
       }
       if (Input.GetKeyDown(KeyCode.RightArrow) && snapTargets.Length > 0) {
         if (currentSnapTargetIndex == null) {
-          _snapTo(1);
+          _snapTo(Mathf.Min(1, snapTargets.Length - 1));
         }
         else if (currentSnapTargetIndex.Value < snapTargets.Length - 1 && snapTargets[currentSnapTargetIndex.Value + 1].gameObject.activeInHierarchy) {
           _snapTo(currentSnapTargetIndex.Value + 1);
@@ -231,7 +238,7 @@ public class ScrollViewWithButtons : MonoBehaviour
     RectTransform toRect = (RectTransform) to;
     // Gives the target's position in this view's local space, which is the offset _snapTo has to
     // cancel.
-    return toRect.InverseTransformPoint(fromRect.TransformPoint(fromRect.pivot));
+    return toRect.InverseTransformPoint(fromRect.position);
   }
 
 	protected void _snapTo(int snapTargetIndex)

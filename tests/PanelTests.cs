@@ -184,6 +184,9 @@ public class PanelTests
         Host.Frames(20);
         Assert.Equal(1, drags);
         Assert.Equal(-600f, X(scrollRect), 3);
+        UnityEngine.Object.Destroy(store.UiRefsStoreBikes.ScrollViewStoreBikes);
+        LeanTouch.RaiseFingerDown(new LeanFinger());
+        Assert.Equal(1, drags);
     }
 
     [Fact]
@@ -254,6 +257,10 @@ public class PanelTests
         Host.Frame();
         Assert.True(On(items[1], "BlurCtn") && !On(items[1], "titleLbl"));
         Assert.InRange(items[1].transform.localScale.x, 1.45f, 1.51f);
+        UnityEngine.Object.Destroy(view);
+        LeanTouch.RaiseFingerDown(finger);
+        LeanTouch.RaiseFingerTap(finger);
+        Assert.Single(selected);
     }
 
     private static UiRefsSingleplayerRegion Region(int nr, bool locked, params bool[] singleplayerLevelLocked)

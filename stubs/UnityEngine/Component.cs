@@ -3,6 +3,7 @@
 // Coroutines run to their first yield at once, then resume after Update each frame: `yield return null` next
 // frame, `yield return new WaitForSeconds(t)` once t seconds of scaled time have passed. They stop when their
 // object becomes inactive or the behaviour is destroyed. Invoke(name, t) calls the method t scaled seconds later.
+// Destroy sends OnDestroy to a behaviour that was awoken.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -165,6 +166,10 @@ namespace UnityEngine
         internal override void OnDestroyRequested()
         {
             StopAllCoroutines();
+            if (awoken)
+            {
+                Host.Call(this, "OnDestroy", null);
+            }
             base.OnDestroyRequested();
         }
     }

@@ -9,7 +9,7 @@
 // Behaviours awoken during a frame start in the next frame. Host.Frames(n) runs n frames.
 // Host.Reset() destroys every object and restores Time, Input, Screen, Application, SystemInfo and gravity defaults.
 // Host.UnloadScene() destroys every object not kept by DontDestroyOnLoad (what a scene load does).
-// Messages (Awake, Start, Update, FixedUpdate, SendMessage) are found by name, non-public too; the most derived
+// Messages (Awake, Start, Update, FixedUpdate, OnDestroy, SendMessage) are found by name, non-public too; the most derived
 // declaration wins. Exceptions thrown by scripts propagate to the caller of Host.Frame().
 using System;
 using System.Collections.Generic;
