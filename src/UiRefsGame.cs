@@ -502,7 +502,7 @@ public class UiRefsGame : UiRefs
             }
         }
 
-        if(LastUnlockedLevel > 3 && this.InGameSpeedLbl != null)
+        if(LastUnlockedLevel > 3 && LastUnlockedLevel != 8 && this.InGameSpeedLbl != null)
         {
             this.InGameSpeedLbl.gameObject.SetActive(false);
             this.InGameBrakeLbl.gameObject.SetActive(false);

@@ -307,6 +307,9 @@ public class GameFlowTests
         Assert.Equal(0.2f, ui.Find("Star1Img").GetComponent<Image>().color.a, 3);
         Assert.Equal(1f, ui.Find("Star3Img").GetComponent<Image>().color.a, 3);
         Assert.Equal("1:40.000", ui.Find("Star3TimeTMProLbl").GetComponent<TextMeshProUGUI>().text);
+        hud.LastUnlockedLevel = 8;
+        Host.Frame();
+        Assert.True(set.InGameSpeedLbl.gameObject.activeSelf && set.InGameBrakeLbl.gameObject.activeSelf);
 
         Application.isMobilePlatform = true;
         Host.Frame();
