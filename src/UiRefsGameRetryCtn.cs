@@ -31,11 +31,12 @@ public class UiRefsGameRetryCtn : UiRefs {
 		}
 		
 		// Zero or negative retries, including the unset default of -1, hide every rewind choice.
+		// Otherwise the choices wait until OnShowMe's delayed entrance has begun to fade them in.
 		if (Retries <= 0)
 		{
 			this.RewindButtonsCtn.SetActive(false);
 		}
-		else
+		else if (this.RewindButtonsCtn.GetComponent<CanvasGroup>().alpha > 0f)
 		{
 			this.RewindButtonsCtn.SetActive(true);
 			// Exactly one payment button is shown, matching RewindTimePayment.

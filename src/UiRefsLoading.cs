@@ -129,7 +129,11 @@ public class UiRefsLoading : UiRefs
 			float animationDuration = 0.5f;
 			if (ShowTransition)
 			{
-			    startTransition();
+			    if (!_transitionStarted)
+			    {
+			        _transitionStarted = true;
+			        startTransition();
+			    }
                 // 2.2 s outlasts the 2.1 s transition cleanup, so deactivation happens after the
                 // transition ends.
                 animationDuration = 2.2f;

@@ -48,7 +48,7 @@ public class UiRefsSingleplayerLevelGlobalTimeCompetition : UiRefs
                 // other panel's tag so each panel removes only its own.
                 this.NewWatchAllHintCtn.pulsate(1f, 1.2f, 20, GoEaseType.QuadOut, false, 0f).tag = "NewWatchAllHintCtnB";
             }
-            else if (!this.NewWatchAllHintCtn)
+            else if (!ShowWatchAllHint)
             {
                 Go.removeTweenWithTag("NewWatchAllHintCtnB");
             }

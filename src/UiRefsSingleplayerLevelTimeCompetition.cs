@@ -41,7 +41,7 @@ public class UiRefsSingleplayerLevelTimeCompetition : UiRefs
                 // global panel's "B" tween.
                 NewWatchAllHintCtn.pulsate(1f, 1.2f, 20, GoEaseType.QuadOut, false, 0f).tag = "NewWatchAllHintCtnA";
             }
-            else if (!NewWatchAllHintCtn)
+            else if (!ShowWatchAllHint)
             {
                 Go.removeTweenWithTag("NewWatchAllHintCtnA");
             }
